@@ -1,0 +1,10 @@
+public enum GameModes {
+	None,
+	Challange,
+	Arcade,
+	TimeAttack,
+	NotMiss,
+	Dribbling,
+	Practice,
+	Bonus
+}

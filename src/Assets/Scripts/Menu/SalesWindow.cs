@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class SalesWindow : MonoBehaviour {
+
+	public bool isWindowOpen;
+
+	public void BtnCloseTicket () {
+		isWindowOpen = false;
+		animation.Play("popup_close");
+	}
+}

@@ -1,0 +1,13 @@
+public enum MenuPages {
+	None,
+	Home,
+	GameModes,
+	MultiPlayer,
+	Tournament,
+	Setting,
+	Store,
+	Achievement,
+	Replays,
+	TopList,
+	Loading
+}

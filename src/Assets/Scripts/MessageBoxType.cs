@@ -1,0 +1,8 @@
+public enum MessageBoxType {
+	None,
+	OnlyOk,
+	OnlyCancel,
+	OkCancel,
+	YesNo,
+	Wait
+}

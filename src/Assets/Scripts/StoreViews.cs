@@ -1,0 +1,8 @@
+public enum StoreViews {
+	Store,
+	Stadium,
+	Ball,
+	Skin,
+	Jersey,
+	Crampon
+}
