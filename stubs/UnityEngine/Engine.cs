@@ -107,7 +107,9 @@ namespace UnityEngine {
 		public static object Call(object target, string name, params object[] args) {
 			MethodInfo m = Method(target.GetType(), name);
 			if (m == null) return null;
-			object result = m.Invoke(target, m.GetParameters().Length == 0 ? null : args);
+			object result;
+			try { result = m.Invoke(target, m.GetParameters().Length == 0 ? null : args); }
+			catch (TargetInvocationException x) { Console.WriteLine(x.InnerException); return null; }
 			if (result is IEnumerator e && target is MonoBehaviour mb) mb.StartCoroutine(e);
 			return result;
 		}

@@ -139,6 +139,7 @@ namespace UnityEngine {
 			get { return parent == null ? localPosition : parent.position + localPosition; }
 			set { localPosition = parent == null ? value : value - parent.position; }
 		}
+		public Transform root { get { return parent == null ? this : parent.root; } }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int i) { return children[i]; }
 		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
@@ -172,9 +173,9 @@ namespace UnityEngine {
 	public class MonoBehaviour : Behaviour {
 		internal bool awoken, started;
 
-		public Coroutine StartCoroutine(IEnumerator routine) { return Start(routine, null); }
-		public Coroutine StartCoroutine(string method) { return Start((IEnumerator)Engine.Method(GetType(), method).Invoke(this, null), method); }
-		Coroutine Start(IEnumerator body, string method) {
+		public Coroutine StartCoroutine(IEnumerator routine) { return Begin(routine, null); }
+		public Coroutine StartCoroutine(string method) { return Begin((IEnumerator)Engine.Method(GetType(), method).Invoke(this, null), method); }
+		Coroutine Begin(IEnumerator body, string method) {
 			Routine r = new Routine { owner = this, name = method, body = body };
 			Engine.routines.Add(r);
 			r.Step();
