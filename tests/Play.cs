@@ -1,0 +1,33 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+// Starts one of the player's scenes on a fresh data folder, as a new user would, and keeps what it prints.
+public static class Play {
+	static StringWriter output = new StringWriter();
+	public static string Output { get { return output.ToString(); } }
+
+	public static void Start(string scene = "Menu", Action before = null, string hosts = null) {
+		foreach (GameObject go in Engine.objects.ToList()) UnityEngine.Object.Destroy(go);
+		Environment.SetEnvironmentVariable("FLICKSHOOT_DATA", Directory.CreateTempSubdirectory().FullName);
+		Environment.SetEnvironmentVariable("FLICKSHOOT_HOSTS", hosts);
+		Setting.isInit = false;
+		Engine.quit = false;
+		Time.timeScale = 1;
+		Console.SetOut(output = new StringWriter());
+		before?.Invoke();
+		Scenes.Register();
+		Engine.LoadScene(scene);
+		Player.Frames(1);
+	}
+
+	public static void Do(params string[] lines) {
+		foreach (string line in lines) Player.Do(line);
+	}
+
+	public static string Text(string path) { return Player.Find(path).GetComponent<UILabel>().text; }
+	public static bool Active(string path) { return Player.Find(path).activeInHierarchy; }
+}
