@@ -6,9 +6,15 @@ using System.Reflection;
 using UnityEngine;
 
 public static class Player {
+	static Servers servers;
+
 	public static void Main(string[] args) {
+		if (args.Contains("--servers")) {
+			servers = Servers.Start();
+			Environment.SetEnvironmentVariable("FLICKSHOOT_HOSTS", servers.Hosts);
+		}
 		Scenes.Register();
-		Engine.LoadScene(args.Length > 0 ? args[0] : "Menu");
+		Engine.LoadScene(args.FirstOrDefault(a => a != "--servers") ?? "Menu");
 		for (string line; !Engine.quit && (line = Console.ReadLine()) != null; ) {
 			try { Do(line); } catch (Exception e) { Console.WriteLine("error: " + e); }
 		}
@@ -19,6 +25,7 @@ public static class Player {
 		if (w.Length == 0) return;
 		if (w[0] == "wait") { Frames((int)(float.Parse(w[1], CultureInfo.InvariantCulture) * 60)); return; }
 		if (w[0] == "show") { Show(Find(w[1]).transform, ""); return; }
+		if (w[0] == "server") { servers.Command(line.Trim().Substring(6)); return; }
 		if (w[0] == "key") Engine.Press(Enum.Parse<KeyCode>(w[1]));
 		else if (w[0] == "tap") Tap(Find(w[1]));
 		else Call(Find(w[0]), w[1], w.Skip(2).ToArray());

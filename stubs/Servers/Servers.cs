@@ -16,7 +16,7 @@ using System.Web;
 
 public class Servers {
 	public int HttpPort, MpPort, Version = 100;
-	public string Hosts, RefuseLogin;
+	public string Hosts, RefuseLogin, Key = "YOUR_SECURE_KEY";
 	public ConcurrentDictionary<string, int> Clicks = new();
 	public ConcurrentDictionary<string, string> Tokens = new(), Players = new();
 	ConcurrentDictionary<string, string[]> info = new();
@@ -97,7 +97,7 @@ public class Servers {
 
 	string User(NameValueCollection f) {
 		string id = f["player_id"] ?? "", cmd = f["cmd"];
-		if (f["secure_code"] != Convert.ToHexStringLower(MD5.HashData(utf8.GetBytes("YOUR_SECURE_KEY" + id)))) return "{\"error\":\"wrong secure code\"}||";
+		if (f["secure_code"] != Convert.ToHexStringLower(MD5.HashData(utf8.GetBytes(Key + id)))) return "{\"error\":\"wrong secure code\"}||";
 		if (cmd == "reset") {
 			Players.TryRemove(id, out _);
 			Tokens.TryRemove(id, out _);
@@ -180,18 +180,20 @@ public class Servers {
 		t.Close();
 	}
 
+	public void Command(string line) {
+		string[] a = line.Trim().Split(' ', 3);
+		string rest = line.Trim().Substring(a[0].Length).Trim();
+		if (a[0] == "message" && a.Length == 3) Message(a[1], a[2]);
+		else if (a[0] == "close" && a.Length == 2) Close(a[1]);
+		else if (a[0] == "version" && int.TryParse(rest, out int v)) Version = v;
+		else if (a[0] == "refuse") RefuseLogin = rest == "" ? null : rest;
+		else if (a[0] != "") Console.WriteLine("commands: message <player> <text>, close <player>, version <n>, refuse [text]");
+	}
+
 	static void Main(string[] args) {
 		var s = Start(args.Length > 0 ? int.Parse(args[0]) : 8080, args.Length > 1 ? int.Parse(args[1]) : 9933);
 		Console.WriteLine("FLICKSHOOT_HOSTS=" + s.Hosts);
-		for (string l; (l = Console.ReadLine()) != null; ) {
-			string[] a = l.Trim().Split(' ', 3);
-			string rest = l.Trim().Substring(a[0].Length).Trim();
-			if (a[0] == "message" && a.Length == 3) s.Message(a[1], a[2]);
-			else if (a[0] == "close" && a.Length == 2) s.Close(a[1]);
-			else if (a[0] == "version" && int.TryParse(rest, out int v)) s.Version = v;
-			else if (a[0] == "refuse") s.RefuseLogin = rest == "" ? null : rest;
-			else if (a[0] != "") Console.WriteLine("commands: message <player> <text>, close <player>, version <n>, refuse [text]");
-		}
+		for (string l; (l = Console.ReadLine()) != null; ) s.Command(l);
 		s.Stop();
 	}
 }
