@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -8,13 +10,15 @@ using UnityEngine;
 // Starts one of the player's scenes on a fresh data folder, as a new user would, and keeps what it prints.
 public static class Play {
 	static StringWriter output = new StringWriter();
+	static readonly Dictionary<FieldInfo, object> fresh = new[] { typeof(Setting), typeof(MessageBox), typeof(NetworkPopup_Variables) }
+		.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public)).ToDictionary(f => f, f => f.GetValue(null));
 	public static string Output { get { return output.ToString(); } }
 
 	public static void Start(string scene = "Menu", Action before = null, string hosts = null) {
 		foreach (GameObject go in Engine.objects.ToList()) UnityEngine.Object.Destroy(go);
 		Environment.SetEnvironmentVariable("FLICKSHOOT_DATA", Directory.CreateTempSubdirectory().FullName);
 		Environment.SetEnvironmentVariable("FLICKSHOOT_HOSTS", hosts);
-		Setting.isInit = false;
+		foreach (var field in fresh) field.Key.SetValue(null, field.Value);
 		Engine.quit = false;
 		Time.timeScale = 1;
 		Console.SetOut(output = new StringWriter());
