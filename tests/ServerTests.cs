@@ -21,7 +21,6 @@ public class ServerTests {
 		Assert.Equal(3, Setting.playerTicket);
 		Assert.Equal("quit.png", Player.Find("QuitScreen/Image").GetComponent<UITexture>().mainTexture.name);
 		Assert.StartsWith("YOUR_GCM_SENDER_ID:", servers.Tokens.Values.Single());
-		servers.Stop();
 	}
 
 	[Fact]
@@ -33,7 +32,6 @@ public class ServerTests {
 		Assert.Equal("A new version is out. Update now?", Play.Text("MessageBox/Popup/Text"));
 		Play.Do("MessageBox Ok");
 		Assert.Contains("[OpenURL] market://details?id=net.solnozo.flickshootusa", Play.Output);
-		servers.Stop();
 	}
 
 	[Fact]
@@ -44,7 +42,6 @@ public class ServerTests {
 
 		Assert.Equal("Error", Play.Text("Header/Coins"));
 		Assert.Equal("", PlayerPrefs.GetString("PlayerId"));
-		servers.Stop();
 	}
 
 	[Fact]
@@ -55,6 +52,5 @@ public class ServerTests {
 		Play.Do("Menu PlayerNameChanged", "wait 0.1");
 		Assert.Equal("Bob", servers.Players["p1"]);
 		Assert.Equal("Bob", PlayerPrefs.GetString("PlayerName"));
-		servers.Stop();
 	}
 }
