@@ -15,6 +15,7 @@ public static class Player {
 		}
 		Scenes.Register();
 		Engine.LoadScene(args.FirstOrDefault(a => a != "--servers") ?? "Menu");
+		Frames(1);
 		for (string line; !Engine.quit && (line = Console.ReadLine()) != null; ) {
 			try { Do(line); } catch (Exception e) { Console.WriteLine("error: " + e); }
 		}

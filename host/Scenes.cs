@@ -41,11 +41,26 @@ public static class Scenes {
 		s.coinSound = new AudioClip { name = "coin" };
 	}
 
+	// A ball with its effects (Effects): the game's, or the store's (inStore).
+	static Effects Ball(string path) {
+		Effects ball = C<Effects>(path);
+		ball.electricObj = Off(path + "/Electric", typeof(MeshRenderer));
+		ball.electricRenderer = ball.electricObj.renderer;
+		ball.fireObj = Off(path + "/Fire");
+		ball.fire = C<ParticleSystem>(path + "/Fire");
+		ball.trailObj = Go(path + "/Trail");
+		ball.trailRenderer = C<TrailRenderer>(path + "/Trail");
+		ball.electric = new Texture2D(2, 2) { name = "electric" };
+		ball.stars = new Texture2D(2, 2) { name = "stars" };
+		return ball;
+	}
+
 	static void Menu() {
 		SoundManager();
 		MenuScript m = C<MenuScript>("Menu");
 		m.googleAnalytics = C<GoogleAnalyticsV3>("GAv3");
 		m.ball = Go("Menu/Scene/Ball", typeof(Animation), typeof(MeshRenderer));
+		Ball("Menu/Scene/Ball").inStore = true;
 		m.stadium = Go("Menu/Scene/Stadium", typeof(MeshRenderer));
 		m.player = Go("Menu/Scene/Player");
 		C<SkinnedMeshRenderer>("Menu/Scene/Player/Body").materials = new[] { new Material(), new Material(), new Material(), new Material() };
@@ -172,18 +187,19 @@ public static class Scenes {
 		p.popupCamera.gameObject.SetActive(false);
 		p.popupContainer = Off("NetworkPopup/Container").transform;
 		p.popupGO = p.popupContainer.gameObject;
-		p.popupBg = Off("NetworkPopup/Background");
-		p.big = Off("NetworkPopup/Big", typeof(MeshRenderer), typeof(BoxCollider));
-		C<BoxCollider>("NetworkPopup/Big").size = new Vector3(8, 5, 1);
+		string c = "NetworkPopup/Container/";
+		p.popupBg = Off(c + "Background");
+		p.big = Off(c + "Big", typeof(MeshRenderer), typeof(BoxCollider));
+		C<BoxCollider>(c + "Big").size = new Vector3(8, 5, 1);
 		p.big.transform.position = new Vector3(0, 2, 0);
-		p.close = Off("NetworkPopup/Close", typeof(BoxCollider));
+		p.close = Off(c + "Close", typeof(BoxCollider));
 		p.close.transform.position = new Vector3(4, 5, 0);
 		p.closeCollider = p.close.collider;
-		p.installButton = Off("NetworkPopup/Install", typeof(BoxCollider));
+		p.installButton = Off(c + "Install", typeof(BoxCollider));
 		p.installButton.transform.position = new Vector3(0, -1.5f, 0);
-		p.outline = Off("NetworkPopup/Outline");
-		p.selected = Off("NetworkPopup/Selected");
-		p.icons = Enumerable.Range(0, 5).Select(i => Off("NetworkPopup/Icon" + i, typeof(MeshRenderer), typeof(BoxCollider))).ToArray();
+		p.outline = Off(c + "Outline");
+		p.selected = Off(c + "Selected");
+		p.icons = Enumerable.Range(0, 5).Select(i => Off(c + "Icon" + i, typeof(MeshRenderer), typeof(BoxCollider))).ToArray();
 		for (int i = 0; i < 5; i++) p.icons[i].transform.position = new Vector3(-3.2f + i * 1.6f, -3.5f, 0);
 		NetworkPopup_Icon icon = C<NetworkPopup_Icon>("Menu/UI/NetworkIcon");
 		icon.uiTexture = C<UITexture>("Menu/UI/NetworkIcon");
@@ -209,21 +225,15 @@ public static class Scenes {
 		g.icons = Go("Game/UI/Gui/Icons").transform;
 		foreach (string icon in new[] { "BonusBall", "BonusTime" }) Off("Game/UI/Gui/Icons/" + icon);
 		g.boardCamera = C<Camera>("GameBoard/Camera");
-		Effects ball = C<Effects>("Ball");
+		Effects ball = Ball("Ball");
 		C<BoxCollider>("Ball");
-		ball.electricObj = Off("Ball/Electric", typeof(MeshRenderer));
-		ball.electricRenderer = ball.electricObj.renderer;
-		ball.fireObj = Off("Ball/Fire");
-		ball.fire = C<ParticleSystem>("Ball/Fire");
-		ball.trailObj = Go("Ball/Trail");
-		ball.trailRenderer = C<TrailRenderer>("Ball/Trail");
-		ball.electric = new Texture2D(2, 2) { name = "electric" };
-		ball.stars = new Texture2D(2, 2) { name = "stars" };
 		ball.transform.position = new Vector3(0, 0.1f, -8);
-		C<BonusScript>("Bonus/Bonus").gameScript = g;
-		C<MeshRenderer>("Bonus/Bonus");
-		CamFollow cam = C<CamFollow>("Main Camera");
-		C<Camera>("Main Camera");
+		BonusScript bonus = C<BonusScript>("BonusArea/Bonus");
+		bonus.gameScript = g;
+		bonus.bonusType = GameBonus.ExtraBall;
+		C<MeshRenderer>("BonusArea/Bonus").enabled = false;
+		CamFollow cam = C<CamFollow>("MainCamera");
+		C<Camera>("MainCamera").fieldOfView = 45;
 		cam.transform.position = new Vector3(0, 1.5f, -12);
 		cam.ball = ball.transform;
 		cam.target = Go("CamTarget").transform;

@@ -162,4 +162,16 @@ public class MenuTests {
 		Play.Do("QuitScreen QuitNo");
 		Assert.True(Engine.quit);
 	}
+
+	[Fact]
+	public void TheStoreBallShowsItsEffect() {
+		Play.Start();
+		Effects ball = Player.Find("Menu/Scene/Ball").GetComponent<Effects>();
+
+		Play.Do("Menu/Scene/Ball ChangeEffect Trail2");
+		Assert.True(ball.trailObj.activeSelf);
+		Assert.Equal(new Color(0.4f, 0.25f, 0, 0.6f), ball.trailObj.renderer.material.GetColor("_TintColor"));
+		Play.Do("Menu/Scene/Ball ChangeEffect Fire");
+		Assert.True(ball.fireObj.activeSelf && ball.fire.isPlaying && !ball.trailObj.activeSelf);
+	}
 }

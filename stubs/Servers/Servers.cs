@@ -114,7 +114,7 @@ public class Servers {
 			u[2] = today;
 			string name = Players[id] = f["name"] ?? Players.GetValueOrDefault(id, "");
 			bool old = int.TryParse(f["version"], out int v) && v < Version;
-			return Json(new { playerId = id, facebook_id = "", name, avatar_url = u[0], country = "GB", daily, free = (string)set["free"] })
+			return Json(new { playerId = id, facebook_id = "", name, avatar_url = u[0], country = "GB", daily, free = daily == "1" ? (string)set["free"] : "0" })
 				+ "|" + Json(new { update = old ? "true" : "false", message = "A new version is out. Update now?" }) + "|" + set["ad"].ToJsonString();
 		}
 	}
