@@ -92,7 +92,11 @@ public static class GoogleCloudMessaging {
 public static class FacebookManager {
 	public static event Action sessionOpenedEvent;
 	public static event Action<P31Error> loginFailedEvent;
-	internal static void Open() => Engine.Later(() => { FacebookCombo.token = "fb" + Guid.NewGuid(); sessionOpenedEvent?.Invoke(); });
+	internal static void Open() => Engine.Later(() => {
+		if (!Engine.Setting("FLICKSHOOT_FACEBOOK").Contains('|')) { loginFailedEvent?.Invoke(new P31Error { message = "no such user" }); return; }
+		FacebookCombo.token = "fb" + Guid.NewGuid();
+		sessionOpenedEvent?.Invoke();
+	});
 }
 
 public static class FacebookCombo {

@@ -20,6 +20,8 @@ public static class Play {
 		foreach (GameObject go in Engine.objects.ToList()) UnityEngine.Object.Destroy(go);
 		Environment.SetEnvironmentVariable("FLICKSHOOT_DATA", Directory.CreateTempSubdirectory().FullName);
 		Environment.SetEnvironmentVariable("FLICKSHOOT_HOSTS", hosts ?? NoServer);
+		Environment.SetEnvironmentVariable("FLICKSHOOT_GOOGLE", null);
+		Environment.SetEnvironmentVariable("FLICKSHOOT_FACEBOOK", null);
 		foreach (var field in fresh) field.Key.SetValue(null, field.Value);
 		Engine.quit = false;
 		Time.timeScale = 1;

@@ -469,6 +469,7 @@ public class MenuScript : MonoBehaviour {
 	
 	void OnEnable() {
 		GoogleIABManager.billingSupportedEvent += billingSupported;
+		GoogleIABManager.billingNotSupportedEvent += billingNotSupportedEvent;
 		GoogleIABManager.queryInventorySucceededEvent += queryInventorySucceededEvent;
 		GoogleIABManager.queryInventoryFailedEvent += queryInventoryFailedEvent;
 		
