@@ -26,7 +26,7 @@ public static class Player {
 		if (w.Length == 0) return;
 		if (w[0] == "wait") { Frames((int)(float.Parse(w[1], CultureInfo.InvariantCulture) * 60)); return; }
 		if (w[0] == "show") { Show(Find(w[1]).transform, ""); return; }
-		if (w[0] == "server") { servers.Command(line.Trim().Substring(6)); return; }
+		if (w[0] == "server") { servers.Command(line.Trim().Substring(6)); System.Threading.Thread.Sleep(50); return; }
 		if (w[0] == "key") Engine.Press(Enum.Parse<KeyCode>(w[1]));
 		else if (w[0] == "tap") Tap(Find(w[1]));
 		else Call(Find(w[0]), w[1], w.Skip(2).ToArray());
@@ -34,7 +34,10 @@ public static class Player {
 	}
 
 	public static void Frames(int count) {
-		for (int i = 0; i < count && !Engine.quit; i++) Engine.Frame();
+		for (int i = 0; i < count && !Engine.quit; i++) {
+			Engine.Frame();
+			System.Threading.Thread.Sleep(1);
+		}
 	}
 
 	public static GameObject Find(string path) {
