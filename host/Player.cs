@@ -48,7 +48,7 @@ public static class Player {
 	static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
 
 	static void Call(GameObject go, string method, string[] args) {
-		Component target = go.GetComponentsInChildren<Component>().Where(c => c.gameObject == go).FirstOrDefault(c => Engine.Method(c.GetType(), method) != null);
+		Component target = go.GetComponents<Component>().FirstOrDefault(c => Engine.Method(c.GetType(), method) != null);
 		if (target == null) throw new ArgumentException(go.name + " has no " + method);
 		ParameterInfo[] ps = Engine.Method(target.GetType(), method).GetParameters();
 		Engine.Call(target, method, ps.Select((p, i) => Arg(p.ParameterType, args[i])).ToArray());

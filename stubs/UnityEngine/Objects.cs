@@ -96,6 +96,7 @@ namespace UnityEngine {
 
 		public T GetComponent<T>() { return components.OfType<T>().FirstOrDefault(); }
 		public Component GetComponent(Type type) { return components.FirstOrDefault(type.IsInstanceOfType); }
+		public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
 		public T[] GetComponentsInChildren<T>() { return transform.GetComponentsInChildren<T>(); }
 		public void SendMessage(string method, object arg = null) {
 			foreach (Component c in components.ToList()) if (Engine.Method(c.GetType(), method) != null) Engine.Call(c, method, arg);

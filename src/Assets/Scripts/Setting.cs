@@ -63,12 +63,16 @@ public static class Setting {
 		storeCrampon = Items("Texture/crampons/crampon_", 5);
 
 		for (int i = 0; i < 5; i++) {
-			Mission m = Mission.MissionList[missionIndex + i];
-			activeMissions[i] = new Mission(m.mode, m.text, m.target);
+			activeMissions[i] = ActiveMission(i);
 			activeMissions[i].hasDone = UserPrefs.GetInt("MissionDone" + i);
 			activeMissions[i].hasRewardGiven = UserPrefs.GetInt("MissionReward" + i);
 		}
 
+	}
+
+	private static Mission ActiveMission ( int index ) {
+		Mission m = Mission.MissionList[missionIndex + index];
+		return new Mission(m.mode, m.text, m.target);
 	}
 
 	private static StoreItem[] Items ( string path, int count ) {
@@ -102,10 +106,7 @@ public static class Setting {
 			missionIndex = 0;
 			levelCycle += 1;
 		}
-		for (int i = 0; i < 5; i++) {
-			Mission m = Mission.MissionList[missionIndex + i];
-			activeMissions[i] = new Mission(m.mode, m.text, m.target);
-		}
+		for (int i = 0; i < 5; i++) activeMissions[i] = ActiveMission(i);
 		SaveData();
 
 	}
