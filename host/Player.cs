@@ -28,6 +28,8 @@ public static class Player {
 		if (w[0] == "show") { Show(Find(w[1]).transform, ""); return; }
 		if (w[0] == "server") { servers.Command(line.Trim().Substring(6)); System.Threading.Thread.Sleep(50); return; }
 		if (w[0] == "key") Engine.Press(Enum.Parse<KeyCode>(w[1]));
+		else if (w[0] == "type") Find(w[1]).GetComponent<UILabel>().text = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries)[2];
+		else if (w[0] == "push") Prime31.GoogleCloudMessagingManager.Tapped(line.Trim().Substring(5));
 		else if (w[0] == "tap") Tap(Find(w[1]));
 		else Call(Find(w[0]), w[1], w.Skip(2).ToArray());
 		Frames(1);

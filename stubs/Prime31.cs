@@ -83,6 +83,7 @@ public static class GoogleCloudMessagingManager {
 	public static event Action<string> registrationSucceededEvent;
 	public static event Action<string> notificationReceivedEvent;
 	internal static void Registered(string t) => Engine.Later(() => registrationSucceededEvent?.Invoke(t));
+	public static void Tapped(string data) => Engine.Later(() => notificationReceivedEvent?.Invoke(data));
 }
 
 public static class GoogleCloudMessaging {

@@ -136,8 +136,7 @@ public class MenuTests {
 
 		Play.Do("Menu ToggleSound", "Menu ToggleMusic", "Setting/Language set_value Turkish", "wait 0.5");
 		Assert.Equal("Görev 1", Play.Text("UIGrid/Item-1/title"));
-		Player.Find("Header/PlayerName").GetComponent<UILabel>().text = "Bob";
-		Play.Do("Menu PlayerNameChanged");
+		Play.Do("type Header/PlayerName Bob", "Menu PlayerNameChanged");
 		Engine.LoadScene("Menu");
 		Assert.True(Play.Active("Setting/Sound/Off"));
 		Assert.True(Play.Active("Setting/Music/Off"));

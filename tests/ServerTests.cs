@@ -48,8 +48,7 @@ public class ServerTests {
 	public void AnEditedNameReachesTheServer() {
 		Servers servers = Start();
 
-		Player.Find("Header/PlayerName").GetComponent<UILabel>().text = "Bob|";
-		Play.Do("Menu PlayerNameChanged", "wait 0.1");
+		Play.Do("type Header/PlayerName Bob|", "Menu PlayerNameChanged", "wait 0.1");
 		Assert.Equal("Bob", servers.Players["p1"]);
 		Assert.Equal("Bob", PlayerPrefs.GetString("PlayerName"));
 	}

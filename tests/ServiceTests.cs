@@ -68,6 +68,8 @@ public class ServiceTests {
 		Play.Do("Menu AdVideoCallBack_10k", "Menu AdVideoCallBack_1Ticket");
 		Assert.Equal("12,000", Play.Text("Header/Coins"));
 		Assert.Equal("2", Play.Text("Header/Tickets"));
+		Play.Do("push promo42");
+		Assert.Contains("[Analytics] LogEvent category Push action Clicked label promo42", Play.Output);
 		int first = Setting.firstPushId;
 		Assert.Equal("daily", EtceteraAndroid.scheduled[first]);
 		Assert.Equal("weekly", EtceteraAndroid.scheduled[Setting.secondPushId]);
