@@ -155,10 +155,10 @@ public class MenuTests {
 
 		Play.Do("QuitScreen BtnOpen");
 		Assert.True(quit.isWindowOpen && quit.animation.IsPlaying("popup_open"));
-		Play.Do("QuitScreen BtnClose", "QuitScreen QuitYes");
+		Play.Do("QuitScreen QuitNo");
 		Assert.True(!quit.isWindowOpen && quit.animation.IsPlaying("popup_close"));
 		Assert.False(Engine.quit);
-		Play.Do("QuitScreen QuitNo");
+		Play.Do("QuitScreen QuitYes");
 		Assert.True(Engine.quit);
 	}
 

@@ -36,6 +36,22 @@ public class PopupTests {
 	}
 
 	[Fact]
+	public void AFailedImageIsNeitherShownNorSavedAndTheNextIconReplacesTheOld() {
+		Servers failing = Servers.Start();
+		failing.Ads["data"][0]["image"] = "http://ads.example/images/missing.png";
+		string data = Directory.CreateTempSubdirectory().FullName, icon = data + "/networkIcon.png";
+		File.WriteAllBytes(icon, new byte[200]);
+		Play.Start("Menu", () => Environment.SetEnvironmentVariable("FLICKSHOOT_DATA", data), failing.Hosts);
+		Play.Do("wait 0.5", "Menu/UI/NetworkIcon OnClick", "wait 0.5");
+		failing.Stop();
+		Assert.False(Play.Active("NetworkPopup/Container"));
+		Assert.DoesNotContain("NetworkPopupAlreadyOpen", Play.Output);
+		Assert.Equal(200, File.ReadAllBytes(icon).Length);
+		Start(data);
+		Assert.Equal(File.ReadAllBytes(AppContext.BaseDirectory + "images/icon1.png"), File.ReadAllBytes(icon));
+	}
+
+	[Fact]
 	public void InsideTheIntervalOnlyTheIconOpensIt() {
 		Start();
 		string data = Application.persistentDataPath;

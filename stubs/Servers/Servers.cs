@@ -24,13 +24,14 @@ public class Servers {
 	ConcurrentDictionary<TcpClient, StreamWriter> clients = new();
 	HttpListener http = new();
 	TcpListener mp;
-	JsonNode set, ads;
+	JsonNode set;
+	public JsonNode Ads;
 	static string dir = AppContext.BaseDirectory;
 	static UTF8Encoding utf8 = new(false);
 	int next;
 
 	public static Servers Start(int httpPort = 0, int mpPort = 0) {
-		var s = new Servers { set = Load("settings.json"), ads = Load("ads.json") };
+		var s = new Servers { set = Load("settings.json"), Ads = Load("ads.json") };
 		s.Version = (int)s.set["version"];
 		s.mp = new TcpListener(IPAddress.Loopback, mpPort);
 		s.mp.Start();
@@ -84,8 +85,8 @@ public class Servers {
 		NameValueCollection f = c.Request.HttpMethod == "POST" ? HttpUtility.ParseQueryString(new StreamReader(c.Request.InputStream).ReadToEnd()) : q;
 		if (r == "POST /userNew.php") Reply(c, User(f));
 		else if (r == "POST /push.php") { Tokens[f["player_id"] ?? ""] = f["token"] ?? ""; Reply(c, "ok"); }
-		else if (r == "GET /ad_gate.php") Reply(c, ads["bundles"].AsArray().Any(b => (string)b == q["bundle"])
-			? new JsonObject { ["status"] = true, ["camp_seq"] = ads["camp_seq"].DeepClone(), ["data"] = ads["data"].DeepClone() }.ToJsonString()
+		else if (r == "GET /ad_gate.php") Reply(c, Ads["bundles"].AsArray().Any(b => (string)b == q["bundle"])
+			? new JsonObject { ["status"] = true, ["camp_seq"] = Ads["camp_seq"].DeepClone(), ["data"] = Ads["data"].DeepClone() }.ToJsonString()
 			: "{\"status\":false}");
 		else if (r == "GET /click.php") { Clicks.AddOrUpdate(q["id"] ?? "", 1, (k, n) => n + 1); Reply(c, "ok"); }
 		else {

@@ -122,7 +122,7 @@ public class NetworkPopup_Controller : MonoBehaviour {
 	
 	void saveIconTexture(Texture2D texture) {
 		byte[] bytes = texture.EncodeToPNG();
-		FileStream fileStream = File.Open (Application.persistentDataPath + "/networkIcon.png", FileMode.OpenOrCreate);
+		FileStream fileStream = File.Open (Application.persistentDataPath + "/networkIcon.png", FileMode.Create);
 		BinaryWriter bw = new BinaryWriter(fileStream);
 		bw.Write(bytes);
 		fileStream.Close();
@@ -304,6 +304,11 @@ public class NetworkPopup_Controller : MonoBehaviour {
 		yield return www;
 		
 		waitingDownloads--;
+		
+		if (www.error != null) {
+			if (id == 0) instance.isOpen = false;
+			yield break;
+		}
 		
 		if (id == 0 && isBig==false) {
 			saveIconTexture(www.texture);

@@ -29,9 +29,10 @@ public class QuitScreen : MonoBehaviour {
 	
 	public void QuitYes() {
 		Debug.Log("+++ QuitScreen.QuitYes()");
+		Application.Quit();
 	}
 	
 	public void QuitNo() {
-		Application.Quit();
+		BtnClose();
 	}
 }
