@@ -6,9 +6,9 @@ using Xunit;
 public class PopupTests {
 	static Servers servers;
 
-	static void Start(string data = null) {
+	static void Start(string data = null, Servers with = null) {
 		servers ??= Servers.Start();
-		Play.Start("Menu", () => { if (data != null) Environment.SetEnvironmentVariable("FLICKSHOOT_DATA", data); }, servers.Hosts);
+		Play.Start("Menu", () => { if (data != null) Environment.SetEnvironmentVariable("FLICKSHOOT_DATA", data); }, (with ?? servers).Hosts);
 		Play.Do("wait 0.5");
 	}
 
@@ -41,8 +41,8 @@ public class PopupTests {
 		failing.Ads["data"][0]["image"] = "http://ads.example/images/missing.png";
 		string data = Directory.CreateTempSubdirectory().FullName, icon = data + "/networkIcon.png";
 		File.WriteAllBytes(icon, new byte[200]);
-		Play.Start("Menu", () => Environment.SetEnvironmentVariable("FLICKSHOOT_DATA", data), failing.Hosts);
-		Play.Do("wait 0.5", "Menu/UI/NetworkIcon OnClick", "wait 0.5");
+		Start(data, failing);
+		Play.Do("Menu/UI/NetworkIcon OnClick", "wait 0.5");
 		failing.Stop();
 		Assert.False(Play.Active("NetworkPopup/Container"));
 		Assert.DoesNotContain("NetworkPopupAlreadyOpen", Play.Output);
