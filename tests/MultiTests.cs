@@ -31,7 +31,7 @@ public class MultiTests {
 		Play.Do("wait 0.5");
 		Assert.Equal("Hello", Message());
 
-		Play.Do("MessageBox Ok", "Menu LoadLevel Game", "wait 0.5", "Game ji", "wait 0.5");
+		Play.Do("MessageBox Ok", "Menu LoadLevel Game", "wait 0.5", "Game BtnMultiQuit", "wait 0.5");
 		Assert.Contains("MultiPlayer: escaped", Play.Output);
 		Assert.True(Play.Active("Pages/Home"));
 		Assert.False(multi.Connection.isConnected());

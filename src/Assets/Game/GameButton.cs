@@ -54,10 +54,8 @@ public class GameButton : MonoBehaviour {
 		Adunion4Unity.Instance.ShowBanner("8");
 		
 		if ( gameScript.tutorialMode ) {
-			if ( gameScript.tutorialMode ) {
-				UserPrefs.SetInt("Tutorial", 1);
-				gameScript.Tutorial(0, 0);
-			}
+			UserPrefs.SetInt("Tutorial", 1);
+			gameScript.Tutorial(0, 0);
 			LoadLevel("Menu");
 		} else if ( gameScript.tourEnded ) {
 			LoadLevel("Menu");
@@ -87,7 +85,7 @@ public class GameButton : MonoBehaviour {
 
 	}
 	
-	private void ji(){
+	private void BtnMultiQuit(){
 	
 		gameScript.multiPlayer.Escape();
 		LoadLevel("Menu");
