@@ -171,7 +171,7 @@ public class NetworkPopup_Controller : MonoBehaviour {
 			if(slotReady(i)) {
 				total ++;
 			}
-		};
+		}
 		return total;
 	}
 	
@@ -216,7 +216,7 @@ public class NetworkPopup_Controller : MonoBehaviour {
 				} else if (hit.collider == big.collider || hit.collider == installButton.collider) {
 					bannerClicked();
 				} else {
-					for (int i = 0; i < 5; i ++) {
+					for (int i = 0; i < MAX_ADS; i ++) {
 						if (hit.collider == icons[i].collider) {
 							iconClicked(i);
 						}
@@ -253,9 +253,7 @@ public class NetworkPopup_Controller : MonoBehaviour {
 			
 			// check for limit
 			minInterval = (int)(long)dict["camp_seq"];
-			DateTime theTime2 = DateTime.Now;
-			TimeSpan span = (theTime2 - new DateTime(1970,1,1));
-			int unixTimestamp = (int)(span.TotalSeconds);
+			int unixTimestamp = (int)(DateTime.Now - new DateTime(1970,1,1)).TotalSeconds;
 			int lastAdTimestamp = PlayerPrefs.GetInt("lastNetPop", 0);
 			if (displayFromClick == false && lastAdTimestamp + minInterval > unixTimestamp) {
 				instance.isOpen = false;
